@@ -167,12 +167,7 @@ namespace ko2co
         m_config["created"] = DateTime.Now.ToString();
       }
       m_config["modified"] = DateTime.Now.ToString();
-      var serializer = new XmlSerializer(typeof(CtkDictionary<string, string>));
-      // Passing false overwrites the file, and the UTF-8 encoding is built without a byte-order
-      // mark.
-      var writer = new StreamWriter(this.Path, false, new UTF8Encoding(false));  // UTF-8 です。
-      serializer.Serialize(writer, m_config);  // 直列化して書き込み。
-      writer.Close();
+      m_config.SaveFile(this.Path);  // UTF-8 です。
     }
 
 

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 
@@ -51,9 +53,15 @@ namespace ko2co
                 reader.ReadEndElement();
         }
 
+        /**
+         * 辞書をXMLファイル（UTF-8、BOMなし）に保存する
+         */
         public void SaveFile(string filename)
         {
-            
+            var serializer = new XmlSerializer(GetType());
+            var writer = new StreamWriter(filename, false, new UTF8Encoding(false));
+            serializer.Serialize(writer, this);
+            writer.Close();
         }
 
         /**

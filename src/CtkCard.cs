@@ -85,7 +85,7 @@ namespace ko2co
         /**
          * コピーコンストラクタ
          */
-        CtkCard(CtkCanvas canvas, CtkCard org) : this(canvas)
+        protected CtkCard(CtkCanvas canvas, CtkCard org) : this(canvas)
         {
             Label = org.Label;
             CX = org.CX;
@@ -329,7 +329,7 @@ namespace ko2co
             sw.WriteLine("Width=" + Width);
             sw.WriteLine("Height=" + Height);
             sw.WriteLine("Created=" + Created);            
-            sw.WriteLine("Memo=" + Memo);
+            sw.WriteLine("Memo=" + Memo.Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n"));
             sw.WriteLine("Link=" + Link);
         }
 
@@ -404,7 +404,7 @@ namespace ko2co
                     break;
 
                 case "Memo":
-                    Memo = val;
+                    Memo = System.Text.RegularExpressions.Regex.Unescape(val);
                     break;
             }
         }

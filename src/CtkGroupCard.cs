@@ -16,8 +16,10 @@ namespace ko2co
         }
 
 
-        public CtkGroupCard(CtkCanvas canvas, CtkGroupCard org) : this(canvas)
+        public CtkGroupCard(CtkCanvas canvas, CtkGroupCard org) : base(canvas, org)
         {
+            Type = "GroupCard";
+            m_icons.Add(IconName.Expand, new CtkClickableArea());
             foreach(CtkCard card in org.Cards)
             {
                 this.Add(card.Clone());

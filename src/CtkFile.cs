@@ -67,14 +67,14 @@ namespace ko2co
         /*
          * カードをファイルに保存する
          */
-        public void Save(CtkGroupCard root)
+        public bool Save(CtkGroupCard root)
         {
             if (FileName == null)
             {
                 FileName = GetSaveFileName();
                 if (FileName == null)
                 {
-                    return;
+                    return false;
                 }
 
             }
@@ -92,22 +92,23 @@ namespace ko2co
             }
 
             sw.Close();
+            return true;
         }
 
-        public void SaveAs(CtkGroupCard root)
+        public bool SaveAs(CtkGroupCard root)
         {
             if (FileName != null)
             {
                 string filename = GetSaveAsFileName();
                 if (filename == null)
                 {
-                    return;
+                    return false;
                 }
 
                 FileName = filename;
             }
 
-            Save(root);
+            return Save(root);
         }
 
 

@@ -17,7 +17,7 @@ namespace ko2co
     // **********************************************************************
     // プライベート変数
 
-    private static bool m_initialized = false;
+    private bool m_initialized = false;
     private CtkCard m_card;
 
 
@@ -46,8 +46,7 @@ namespace ko2co
     /// </param>
     private void CardForm_Load(object sender, EventArgs e)
     {
-      // m_initialized is static, so the scheme list and draw handlers are set up once per process;
-      // a second CardForm instance would start with an empty, normally drawn colour list.
+      // The scheme list and draw handlers are set up once per instance, on its first Load.
       if (!m_initialized) {
         this.colorCard.Items.Add(new ColorScheme("AntiqueWhite",   Color.Black, Color.AntiqueWhite));
         this.colorCard.Items.Add(new ColorScheme("Silver",         Color.Black, Color.Silver));
@@ -133,7 +132,9 @@ namespace ko2co
         // Edits are written to the card before hiding so the next LoadCard starts from saved
         // values.
         this.UnloadCard();
-        // Hiding keeps the form alive for reuse by the next card.
+        // Hiding keeps the form alive for reuse by the next card; a modeless form must also cancel
+        // the close, which would dispose it, while ShowDialog ends only when the close goes ahead.
+        e.Cancel = !this.Modal;
         this.Hide();  // 終了しない。
       }
     }
@@ -423,18 +424,19 @@ namespace ko2co
       /// 描画情報。
       /// </param>
       public void Draw(DrawItemEventArgs e) {
-        // The brushes made here are not disposed within this method.
         Graphics g = e.Graphics;
 
         // 地色を描画する。
         Brush b = new SolidBrush(this.Back);
         g.FillRectangle(b, e.Bounds);
+        b.Dispose();
 
         // 文字色を描画する。
         Brush f = new SolidBrush(this.Fore);
         // Every entry draws the same text "Card", so entries differ only in colour; the label
         // given to the constructor is not shown.
         g.DrawString("Card", e.Font, f, e.Bounds.Left, e.Bounds.Top);
+        f.Dispose();
       }
 
 

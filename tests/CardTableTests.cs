@@ -274,6 +274,15 @@ namespace ko2co.Tests
             Assert.Equal("a\r\nb", card.Memo);
             Assert.Same(form, canvas.GetCardForm());
             Assert.False(form.IsDisposed);
+
+            // 二つ目のフォームにも色の一覧があり、閉じても再利用できる
+            var second = new CardForm();
+            second.LoadCard(card);
+            second.Show();
+            Assert.NotEmpty(((ComboBox)second.Controls.Find("colorCard", true)[0]).Items);
+            second.Close();
+            Assert.False(second.IsDisposed);
+            second.Dispose();
         }
 
         [Fact]

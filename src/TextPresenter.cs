@@ -17,7 +17,8 @@ namespace ko2co
         public void Present(CtkCanvas canvas, string[] lines)
         {
             Stack<CtkGroupCard> grouping = new Stack<CtkGroupCard>();
-            grouping.Push(new CtkGroupCard(canvas));
+            CtkGroupCard root = new CtkGroupCard(canvas);
+            grouping.Push(root);
 
             for (int i = 0; i < lines.Length; ++i )
             {
@@ -31,19 +32,19 @@ namespace ko2co
                     if (line.StartsWith(".group"))
                     {
                         var card = new CtkGroupCard(canvas);
-                        // Assumes a space follows ".group". A bare ".group" line throws here
-                        // because it is shorter than the prefix.
-                        card.Label = line.Substring(".group ".Length);
+                        // A bare ".group" line gives an empty label.
+                        card.Label = line.Substring(Math.Min(line.Length, ".group ".Length));
 
                         grouping.Peek().Add(card); // 新しいカードを親に追加する
                         grouping.Push(card); // 新しいカードを下位グループで上積みする
                     }
                     else if (line.StartsWith(".end"))
                     {
-                        // An unmatched ".end" pops the root, and the next Peek then throws. An
-                        // unclosed ".group" leaves that group on the stack, so the final Peek lays
-                        // out its children rather than the root's.
-                        grouping.Pop(); // グループを下がる
+                        // An unmatched ".end" is skipped, so the root stays at the bottom.
+                        if (grouping.Count > 1)
+                        {
+                            grouping.Pop(); // グループを下がる
+                        }
                     }
                     // Other lines that start with "." are skipped and do not become cards.
                     continue;
@@ -58,8 +59,8 @@ namespace ko2co
             }
 
             // Copies out the cards first so the layouter works on a fixed array.
-            var layingOut = new CtkCard[grouping.Peek().Cards.Count];
-            grouping.Peek().Cards.CopyTo(layingOut);
+            var layingOut = new CtkCard[root.Cards.Count];
+            root.Cards.CopyTo(layingOut);
 
             new CtkTileLayouter().Layout(canvas, layingOut);
 

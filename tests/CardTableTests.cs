@@ -239,6 +239,13 @@ namespace ko2co.Tests
             var group = (CtkGroupCard)cards[5];
             Assert.Equal(new[] { "議題A", "内", "議題B" }, group.Cards.Select(c => c.Label));
             Assert.Equal("細目", ((CtkGroupCard)group.Cards[1]).Cards.Single().Label);
+
+            // 対のない .end と名前のない .group
+            canvas = new TestCanvas();
+            File.WriteAllText(path, ".end\n独\n.group\n中\n.end\n", new UTF8Encoding(false));
+            new ImportTextFile().Import(canvas, path);
+            Assert.Equal(new[] { "独", "" }, canvas.Root.Cards.Select(c => c.Label));
+            File.Delete(path);
         }
 
         [Fact]

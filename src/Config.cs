@@ -32,8 +32,7 @@ namespace ko2co
 
     private Config()
     {
-      // These defaults stand until LoadFile replaces the whole map, after which only keys present
-      // in the file exist.
+      // These defaults stand for every key that the loaded file does not have.
       m_config["programName"] = m_progName;
       m_config["programVersion"] = m_progVersion;
       m_config["cardTableColorId"] = "0";
@@ -177,11 +176,15 @@ namespace ko2co
     {
       if (File.Exists(this.Path)) {
         var serializer = new XmlSerializer(typeof(CtkDictionary<string, string>));
-        var reader = new StreamReader(this.Path, new UTF8Encoding(false));  // UTF-8 です。
-        // The loaded map replaces the defaults outright rather than merging, so a key missing from
-        // the file is gone.
-        m_config = (CtkDictionary<string, string>)serializer.Deserialize(reader);  // 読み込んで直列化解除。
-        reader.Close();
+        CtkDictionary<string, string> loaded;
+        using (var reader = new StreamReader(this.Path, new UTF8Encoding(false))) {  // UTF-8 です。
+          loaded = (CtkDictionary<string, string>)serializer.Deserialize(reader);  // 読み込んで直列化解除。
+        }
+        // The file's values are merged over the defaults, so a key missing from the file keeps its
+        // default.
+        foreach (var pair in loaded) {
+          m_config[pair.Key] = pair.Value;
+        }
         // Name and version are forced back to the built-in values, so an older file never reports
         // its own version.
         m_config["programName"] = m_progName;

@@ -36,6 +36,15 @@ namespace ko2co.Tests
             config.Set("cardTableColorId", "0");
             config.Set("infoVisibility", "1");
             config.Set("cardWidth", "140");
+
+            // 古いファイルにないキーは既定値のまま
+            var old = new CtkDictionary<string, string>();
+            old["cardWidth"] = "150";
+            old.SaveFile(path);
+            config.LoadFile();
+            Assert.Equal(150, config.CardWidth);
+            Assert.Equal(60, config.CardHeight);
+            config.Set("cardWidth", "140");
             File.Delete(path);
         }
 

@@ -133,7 +133,7 @@ namespace ko2co
             CtkGroupCard root = new CtkGroupCard(canvas);
             root.SetRoot();
 
-            StreamReader sr = new StreamReader(FileName, Encoding.UTF8);
+            using (StreamReader sr = new StreamReader(FileName, Encoding.UTF8))
             while(sr.Peek() > -1)
             {
                 string line = sr.ReadLine();
@@ -172,7 +172,6 @@ namespace ko2co
                 }
 
             }
-            sr.Close();
 
             return root;
         }

@@ -13,7 +13,7 @@ namespace ko2co
             List<string> lines = new List<string>();
 
             // Decoded with the system ANSI code page, not UTF-8.
-            StreamReader sr = new StreamReader(path, System.Text.Encoding.Default);
+            using (StreamReader sr = new StreamReader(path, System.Text.Encoding.Default))
             //最後まで繰り返す
             while (sr.Peek() > -1)
             {
@@ -25,8 +25,6 @@ namespace ko2co
                 }
                 lines.Add(line);
             }
-            // If a read throws, Close is never reached and the file stays open.
-            sr.Close();
 
             var array = new string[lines.Count];
             lines.CopyTo(array);

@@ -72,7 +72,7 @@ namespace ko2co
             SelectedColor = Color.Orange;
             Scale = 1.0;
             Angle = 0.0;
-            Font = CtkStockObjects.Instance.GetFont("Meiryo UI", 9);
+            Font = Config.Instance.CardFont;
             Created = DateTime.Now;
             Memo = "";
             Link = "";

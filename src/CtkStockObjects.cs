@@ -391,9 +391,11 @@ namespace ko2co
 
                 System.Drawing.Brush backBrush = new System.Drawing.SolidBrush(this.Back);
                 g.FillRectangle(backBrush, e.Bounds);
+                backBrush.Dispose();
 
                 System.Drawing.Brush foreBrush = new System.Drawing.SolidBrush(this.Fore);
                 g.DrawString("Text", e.Font, foreBrush, e.Bounds.Left, e.Bounds.Top);
+                foreBrush.Dispose();
             }
 
             public override string ToString()

@@ -201,7 +201,7 @@ namespace ko2co
         {
             if (Link.StartsWith("http"))
             {
-                Canvas.WebBrowser.Navigatge(Link);
+                Canvas.WebBrowser.Navigate(Link);
                 Canvas.WebBrowser.Show();
             }
             else if (System.IO.File.Exists(Link))

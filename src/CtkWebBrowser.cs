@@ -20,7 +20,7 @@ namespace ko2co
         /**
          * 指定されたURLを開く
          */
-        public void Navigatge(string url)
+        public void Navigate(string url)
         {
             Text = url;
             m_browser.Navigate(url);

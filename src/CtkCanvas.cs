@@ -128,7 +128,7 @@ namespace ko2co
             base.OnMouseDown(e);
             m_dragCard = null;
 
-            if (e.Button == MouseButtons.Left && m_info.Visible && m_info.IsMovalRegion(e.X, e.Y))
+            if (e.Button == MouseButtons.Left && m_info.Visible && m_info.IsMovableRegion(e.X, e.Y))
             {
                 m_info.Dragging = true;
                 m_dx = e.X - m_info.X;

@@ -58,7 +58,7 @@ namespace ko2co
         /// <summary>
         /// Hit test for the title bar, inclusive on all edges, so the test covers 101x21 pixels.
         /// </summary>
-        public bool IsMovalRegion(int px, int py)
+        public bool IsMovableRegion(int px, int py)
         {
             if (px >= this.X && py >= this.Y && px <= this.X + 100 && py <= this.Y + 20)
             {

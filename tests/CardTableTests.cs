@@ -144,9 +144,9 @@ namespace ko2co.Tests
             Assert.Equal(19, history.Count);
             Assert.Equal("line 6", history[0]);
 
-            Assert.True(info.IsMovalRegion(110, 30));
-            Assert.False(info.IsMovalRegion(111, 30));
-            Assert.False(info.IsMovalRegion(10, 31));
+            Assert.True(info.IsMovableRegion(110, 30));
+            Assert.False(info.IsMovableRegion(111, 30));
+            Assert.False(info.IsMovableRegion(10, 31));
         }
 
         [Fact]

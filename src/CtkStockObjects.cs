@@ -18,7 +18,7 @@ namespace ko2co
         private Dictionary<string, Bitmap> m_bitmap = new Dictionary<string, Bitmap>();
 
         // 机の色
-        private List<CtkColorPair> m_cardTabeColorPairs = new List<CtkColorPair>();
+        private List<CtkColorPair> m_cardTableColorPairs = new List<CtkColorPair>();
         // カードの色
         private List<CtkColorPair> m_cardColorPairs = new List<CtkColorPair>();
 
@@ -37,12 +37,12 @@ namespace ko2co
             // シングルトン
             // テーブルは上の色、左の色。分かりやすくワンセットで作る。
 
-            m_cardTabeColorPairs.Add(new CtkColorPair(Color.White, Color.LightSlateGray));
+            m_cardTableColorPairs.Add(new CtkColorPair(Color.White, Color.LightSlateGray));
             // A "#" string goes through String2Color, which makes it fully opaque.
-            m_cardTabeColorPairs.Add(new CtkColorPair(Color.White, String2Color("#123456")));
-            m_cardTabeColorPairs.Add(new CtkColorPair(Color.White, Color.DimGray));
-            m_cardTabeColorPairs.Add(new CtkColorPair(Color.White, Color.DarkSlateGray));
-            m_cardTabeColorPairs.Add(new CtkColorPair(Color.White, String2Color("#4d260b")));
+            m_cardTableColorPairs.Add(new CtkColorPair(Color.White, String2Color("#123456")));
+            m_cardTableColorPairs.Add(new CtkColorPair(Color.White, Color.DimGray));
+            m_cardTableColorPairs.Add(new CtkColorPair(Color.White, Color.DarkSlateGray));
+            m_cardTableColorPairs.Add(new CtkColorPair(Color.White, String2Color("#4d260b")));
 
             this.CardColorPairs.Add(new CtkColorPair(Color.Black, Color.AntiqueWhite));
             this.CardColorPairs.Add(new CtkColorPair(Color.Black, Color.Silver));
@@ -207,7 +207,7 @@ namespace ko2co
         {
             get
             {
-                return m_cardTabeColorPairs;
+                return m_cardTableColorPairs;
             }
         }
 

@@ -159,7 +159,7 @@ namespace ko2co
 
             /*** 消去アイコンを表示 */
             Bitmap bm = CtkStockObjects.Instance.GetBitmap("IconClose");
-            g.DrawImage((Image)bm, rx, ry);
+            g.DrawImage(bm, rx, ry);
 
             CtkClickableArea area_remove = m_icons[IconName.Close];
             area_remove.Set(rx, ry, 16, 16);
@@ -173,7 +173,7 @@ namespace ko2co
             g.FillRectangle(bru, r);
 
             bm = CtkStockObjects.Instance.GetBitmap("IconNote");
-            g.DrawImage((Image)bm, rx, ry);
+            g.DrawImage(bm, rx, ry);
 
             CtkClickableArea area_setting = m_icons[IconName.Setting];
             area_setting.Set(rx, ry, 16, 16);
@@ -187,7 +187,7 @@ namespace ko2co
             g.FillRectangle(bru, r);
 
             bm = CtkStockObjects.Instance.GetBitmap("IconGo");
-            g.DrawImage((Image)bm, rx, ry);
+            g.DrawImage(bm, rx, ry);
 
             CtkClickableArea area_goto = m_icons[IconName.Link];
             area_goto.Set(rx, ry, 16, 16);

@@ -111,7 +111,7 @@ namespace ko2co
 
             /*** 消去アイコンを表示 */
             Bitmap bm = CtkStockObjects.Instance.GetBitmap("IconClose");
-            g.DrawImage((Image)bm, rx, ry);
+            g.DrawImage(bm, rx, ry);
 
             CtkClickableArea area_remove = m_icons[IconName.Close];
             area_remove.Set(rx, ry, 16, 16);
@@ -127,7 +127,7 @@ namespace ko2co
             g.FillRectangle(bru, r);
 
             bm = CtkStockObjects.Instance.GetBitmap("IconNote");
-            g.DrawImage((Image)bm, rx, ry);
+            g.DrawImage(bm, rx, ry);
 
             CtkClickableArea area_setting = m_icons[IconName.Setting];
             area_setting.Set(rx, ry, 16, 16);
@@ -141,7 +141,7 @@ namespace ko2co
             g.FillRectangle(bru, r);
 
             bm = CtkStockObjects.Instance.GetBitmap("IconExpand");
-            g.DrawImage((Image)bm, rx, ry);
+            g.DrawImage(bm, rx, ry);
 
             CtkClickableArea area_expand = m_icons[IconName.Expand];
             area_expand.Set(rx, ry, 16, 16);

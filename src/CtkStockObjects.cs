@@ -192,9 +192,7 @@ namespace ko2co
                 return m_bitmap[name];
             }
 
-            Bitmap bitmap = null;
-
-            bitmap = (Bitmap)ko2co.Properties.Resources.ResourceManager.GetObject(name);
+            Bitmap bitmap = (Bitmap)ko2co.Properties.Resources.ResourceManager.GetObject(name);
 
             m_bitmap[name] = bitmap;
             return bitmap;

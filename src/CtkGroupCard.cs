@@ -181,19 +181,19 @@ namespace ko2co
             }
         }
 
-        public CtkGroupCard FindGroupCard(string Uid)
+        public CtkGroupCard FindGroupCard(string uid)
         {
             foreach(var c in m_cards)
             {
                 if(c.Type.CompareTo("GroupCard")==0)
                 {
                     CtkGroupCard gc = (CtkGroupCard)c;
-                    if(gc.Uid.CompareTo(Uid)==0)
+                    if(gc.Uid.CompareTo(uid)==0)
                     {
                         return gc;
                     }
 
-                    var ngc = gc.FindGroupCard(Uid);
+                    var ngc = gc.FindGroupCard(uid);
                     if(ngc != null)
                     {
                         return ngc;

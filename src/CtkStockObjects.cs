@@ -199,7 +199,7 @@ namespace ko2co
         }
         #endregion
 
-        #region カードの.色
+        #region カードの色
 
         public List<CtkColorPair> CardTableColorPairs
         {
